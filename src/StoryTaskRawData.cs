@@ -1,0 +1,8 @@
+[System.Serializable]
+public class StoryTaskRawData : GlobalTaskRawData
+{
+    /// <summary>
+    /// Read by TaskData as "day:hours:mins".
+    /// </summary>
+    public string DayTimeActivate;
+}
