@@ -67,6 +67,7 @@ public class TaskManager : SingletoneBase<TaskManager>
     {
         base.LoadData();
         LoadStoryTasks();
+        LoadRandomTasks();
     }
 
     public void SetTasksOnMap()
@@ -564,9 +565,9 @@ public class TaskInProgress
                     var randomCharacterIndex = Random.Range(0, charactersWithOpenSkil.Count());
                     var skil = TagManager.instance.GetSkillByTitle(taskOnMapController.data.resultNegativeSkill.First());
 
-                    if (skil != null)
+                    if (skil != null && charactersWithOpenSkil.Any())
                     {
-                        characterData[randomCharacterIndex].skills.Add(skil);
+                        charactersWithOpenSkil.ElementAt(randomCharacterIndex).skills.Add(skil);
                     }
                 }
             }

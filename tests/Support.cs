@@ -1,0 +1,56 @@
+using System;
+using System.Linq;
+using Host;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>Drives the game as the host does: loads a scene, runs typed commands and frames, reads objects.</summary>
+    public static class Play
+    {
+        public static void Start(string scene) => Program.Start(scene);
+
+        /// <summary>The Game scene started directly, past the opening cutscene.</summary>
+        public static void Boot()
+        {
+            Start("Game");
+            Do("wait 4");
+        }
+
+        public static void Do(params string[] commands)
+        {
+            foreach (var command in commands) Program.Execute(command);
+        }
+
+        public static GameObject Find(string path) => Program.Find(path);
+
+        public static bool Active(string path) => Find(path) != null;
+
+        public static string Text(string path) => Find(path)?.GetComponent<TMP_Text>()?.text;
+
+        public static T Get<T>() where T : UnityEngine.Object => UnityEngine.Object.FindAnyObjectByType<T>();
+
+        /// <summary>Runs frames until the condition holds; false if it never did within the time.</summary>
+        public static bool WaitUntil(Func<bool> condition, float maxSeconds = 60)
+        {
+            for (float t = 0; t < maxSeconds; t += Engine.FixedStep)
+            {
+                if (condition()) return true;
+                Engine.Step();
+            }
+            return condition();
+        }
+
+        public static bool Logged(string text) => Engine.Log.Any(l => l.Contains(text));
+
+        /// <summary>The map point whose place the story task names.</summary>
+        public static TaskOnMapController Point(string place) =>
+            UnityEngine.Object.FindObjectsByType<TaskOnMapController>(FindObjectsSortMode.None).First(p => p.titlePlace == place);
+
+        public static string PathOf(Component c) => Program.PathOf(c.gameObject);
+    }
+}
