@@ -101,7 +101,7 @@ namespace Host
             back.backToMenuButton = Button("BackButton", back.transform, "В меню");
             back.targetScene = "Menu";
 
-            management.gameObject.SetActive(false);
+            management.PanelUI.SetActive(false);
         }
 
         static TagManager BuildTagManager(Transform parent)
@@ -341,8 +341,7 @@ namespace Host
             for (int i = 0; i < titles.Count; i++)
             {
                 var button = Button("Buy" + (i + 1), shop);
-                var price = Obj("Price", button.transform);
-                Label("Value", price.transform, "100");
+                Label("Price", button.transform, "100");
                 ui.skillsUI.Add(new ManagementUI.SkillUI
                 {
                     Skill = new SkillData { title = titles[i], sprite = BlankSprite(titles[i]), isPositive = true },

@@ -21,6 +21,22 @@ namespace Game.Tests
             Do("wait 4");
         }
 
+        /// <summary>Completes the tutorial step of the first task, which stops the clock until the task is clicked.</summary>
+        public static void PassFirstTask()
+        {
+            Assert.True(WaitUntil(() => Point("Рынок").isHaveTask));
+            Do("wait 1", "click Map/Point1", "click TaskInfoUI/Panel/Close");
+        }
+
+        /// <summary>Booted, past the first task's tutorial step, the clock sped up to the day's management screen.</summary>
+        public static void ToManagement()
+        {
+            Boot();
+            PassFirstTask();
+            Do("console gametime.scale 100");
+            Assert.True(WaitUntil(() => PhaseController.instance.currentPhase == PhaseType.Managment));
+        }
+
         public static void Do(params string[] commands)
         {
             foreach (var command in commands) Program.Execute(command);
