@@ -90,15 +90,15 @@ namespace UnityEngine
         static SceneData activeScene, building, dontDestroyScene;
         static int frame;
         static bool inEndOfFrame;
-        public static readonly FrameSynchronizationContext Context = new FrameSynchronizationContext();
+        /// <summary>A fresh one on each Reset, so work left running by an earlier start never comes back.</summary>
+        public static FrameSynchronizationContext Context = new FrameSynchronizationContext();
 
         /// <summary>Forgets every object, scene, coroutine and setting, as a fresh start of the player.</summary>
         public static void Reset()
         {
             foreach (var go in objects) MarkDestroyed(go);
             objects.Clear(); scenes.Clear(); coroutines.Clear(); pendingDestroy.Clear(); invokes.Clear(); operations.Clear();
-            Context.queue.Clear();
-            Context.pendingOperations = 0;
+            Context = new FrameSynchronizationContext();
             activeScene = building = dontDestroyScene = null;
             frame = 0;
             QuitRequested = false;
