@@ -30,8 +30,8 @@ namespace Host
             Engine.RegisterScene("Menu", MenuScene.Build);
             Engine.RegisterScene("Game", GameScene.Build);
             Engine.LoadScene(firstScene);
-            // The first frame runs before any input can come, as in the player.
-            Engine.Step();
+            // The first frames run before any input can come, as in the player.
+            Engine.Run(0.1f);
         }
 
         /// <summary>Runs one typed command; false for "quit".</summary>

@@ -119,7 +119,7 @@ namespace Game.Tests
             ToManagement();
             var cutscene = ControllerCutscene.instance;
             var mixer = cutscene.soundUI.audioMixer;
-            mixer.GetFloat("SoundExposed", out float sound);
+            float sound = mixer.values["SoundExposed"];
             Do("click TextTutorial/Panel/Close", "click EndManagement", "wait 0.5");
             Assert.EndsWith("choice.mp4", cutscene.mediaPlayer.openedPath);
             Assert.True(cutscene.isNowPlayCutsene);

@@ -208,7 +208,8 @@ namespace Game.Tests
             var bar = Find("ScrollBar").GetComponent<Scrollbar>();
             Do("wait 1");
             Assert.True(player.isPlaying);
-            Assert.Equal(player.frame / (float)player.frameCount, bar.value, 2);
+            Assert.InRange(bar.value, (player.frame - 2) / (float)player.frameCount, player.frame / (float)player.frameCount);
+            Assert.True(bar.value > 0);
             Do("slide ScrollBar 0.5");
             Assert.Equal(150, player.frame);
             Assert.False(player.isPlaying);

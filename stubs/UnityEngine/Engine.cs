@@ -186,7 +186,8 @@ namespace UnityEngine
                     operations.Remove(op);
                     continue;
                 }
-                if (op.progress < 0.9f) { op.progress = Math.Min(0.9f, op.progress + 0.3f); continue; }
+                // The scene's data is read in one frame; its objects are built once activation is allowed.
+                if (op.progress < 0.9f) { op.progress = 0.9f; continue; }
                 if (!op.allowSceneActivation) continue;
                 operations.Remove(op);
                 Integrate(op);
@@ -424,11 +425,6 @@ namespace UnityEngine
             coroutines.Remove(c);
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (var c in coroutines.Where(c => c.owner == (object)owner).ToList()) StopCoroutine(c);
-        }
-
         static void Advance(Coroutine c)
         {
             bool more;
@@ -449,8 +445,6 @@ namespace UnityEngine
                 case null: return c.waitFrame < frame;
                 case WaitForSeconds _: return Time.time >= c.resumeAt;
                 case WaitForEndOfFrame _: return false;
-                case Coroutine other: return other.done;
-                case AsyncOperation op: return op.isDone;
                 default: return c.waitFrame < frame;
             }
         }

@@ -15,8 +15,6 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public byte[] pixels;
-
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
 
         /// <summary>Decodes PNG or JPEG bytes; false for bytes that are no image.</summary>
@@ -27,7 +25,6 @@ namespace UnityEngine
                 var image = ImageResult.FromMemory(data, ColorComponents.RedGreenBlueAlpha);
                 width = image.Width;
                 height = image.Height;
-                pixels = image.Data;
                 return true;
             }
             catch (Exception)
@@ -39,9 +36,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 
     public class Camera : Behaviour { }
@@ -111,8 +106,6 @@ namespace UnityEngine.Audio
         public readonly Dictionary<string, float> values = new Dictionary<string, float>();
 
         public bool SetFloat(string name, float value) { values[name] = value; return true; }
-
-        public bool GetFloat(string name, out float value) => values.TryGetValue(name, out value);
     }
 }
 

@@ -19,8 +19,6 @@ namespace UnityEngine
 
         public virtual string name { get => objectName; set => objectName = value; }
 
-        public int GetInstanceID() => id;
-
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
         public static bool operator ==(Object a, Object b)
@@ -45,8 +43,6 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target) => Engine.DontDestroyOnLoad(target);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Instantiate(original, parent);
-
-        public static T Instantiate<T>(T original) where T : Object => Engine.Instantiate(original, null);
 
         public static T FindAnyObjectByType<T>() where T : Object => Engine.FindObjects<T>().FirstOrDefault();
 
@@ -75,8 +71,6 @@ namespace UnityEngine
         public bool activeSelf => activeSelfFlag;
 
         public bool activeInHierarchy => activeSelfFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-
-        public SceneManagement.Scene scene => new SceneManagement.Scene(transform.root.gameObject.sceneData);
 
         public void SetActive(bool value)
         {
@@ -112,8 +106,6 @@ namespace UnityEngine
         }
 
         public T AddComponent<T>() where T : Component => (T)Engine.AddComponent(this, typeof(T));
-
-        public Component AddComponent(Type type) => Engine.AddComponent(this, type);
     }
 
     public class Component : Object
@@ -149,8 +141,6 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
 
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
-
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
 
         public static void print(object message) => Debug.Log(message);
@@ -166,7 +156,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform parentTransform;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
@@ -201,8 +191,6 @@ namespace UnityEngine
             }
             return current;
         }
-
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 
     public class RectTransform : Transform

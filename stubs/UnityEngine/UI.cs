@@ -64,7 +64,7 @@ namespace UnityEngine.EventSystems
         public GameObject pointerClick;
     }
 
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerClick }
 
     public class UIBehaviour : MonoBehaviour
     {
