@@ -51,8 +51,8 @@ namespace Game.Tests
             player.durationSeconds = 3;
             var ui = go.AddComponent<CutsceneUI>();
             ui.choiceGroup = go.AddComponent<CanvasGroup>();
-            ui.choiceAButton = Kit("A", go, out ui.choiceAText);
-            ui.choiceBButton = Kit("B", go, out ui.choiceBText);
+            ui.choiceAButton = ChoiceButton("A", go, out ui.choiceAText);
+            ui.choiceBButton = ChoiceButton("B", go, out ui.choiceBText);
             var manager = go.AddComponent<CutsceneManager>();
             manager.mediaPlayer = player;
             manager.cutsceneUI = ui;
@@ -75,7 +75,7 @@ namespace Game.Tests
             Assert.True(Logged("Cutscene Налево finished."));
         }
 
-        static Button Kit(string name, GameObject parent, out Text text)
+        static Button ChoiceButton(string name, GameObject parent, out Text text)
         {
             var button = Host.Kit.Button(name, parent.transform);
             text = button.gameObject.AddComponent<Text>();
