@@ -323,7 +323,6 @@ namespace UnityEngine
             foreach (var pair in map)
                 if (pair.Key is Component src && !(src is Transform))
                     Serialization.CopySerialized(src, (Component)pair.Value, map);
-            copyRoot.sceneData = null;
             var copyTransform = copyRoot.transform;
             copyTransform.parentTransform = parent;
             if (parent != null) parent.children.Add(copyTransform);
