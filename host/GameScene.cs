@@ -267,7 +267,7 @@ namespace Host
             var newSkill = Obj("NewSkill", p);
             endUI.textNewSkill = Label("Text", newSkill.transform, "Новый навык!").gameObject;
             var portrait = Add<RawImage>("Portrait", newSkill.transform);
-            endUI.PortetsAddSkillsGameObject.Add(portrait.gameObject);
+            endUI.PortetsAddSkillsGameObject.Add(newSkill);
             endUI.PortetsAddSkills.Add(portrait);
             foreach (var kind in new[] { "Magic", "Physic", "Other" })
             {

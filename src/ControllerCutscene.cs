@@ -159,6 +159,8 @@ public class ControllerCutscene : SingletoneBase<ControllerCutscene>
             }));
             secondSelect.gameObject.SetActive(true);
             firstSelect.gameObject.SetActive(true);
+            soundUI.SetMusicVolume(musicVolume);
+            soundUI.SetSoundVolume(soundVolume);
         }
         else
         {

@@ -34,11 +34,13 @@ public class TaskData
     public TaskData(RandomTaskRawData rawData)
     {
         name = rawData.Name;
+        icon = rawData.Icon;
         text = rawData.Text;
 
         resultPositive = rawData.ResultPositive;
         resultNegative = rawData.ResultNegative;
         tags = SingletoneBase<TagManager>.instance.GetTagData(rawData.Tags);
+        difficulty = rawData.Difficulty;
         // The map point for a random task is found by matching the task name to the controller's
         // object name; if none matches, it is null.
         spawnPoint = SingletoneBase<TaskManager>.instance.taskOnMapControllers.Find(x => x.name == name);

@@ -126,11 +126,12 @@ namespace Game.Tests
             Assert.Equal(-80f, mixer.values["SoundExposed"]);
             Assert.Equal(-80f, mixer.values["MusicExposed"]);
 
-            Assert.True(WaitUntil(() => Active("Cutscene/ChoiceA"), 5));
+            Do("key Escape", "wait 0.3");
+            Assert.True(Active("Cutscene/ChoiceA"));
             Assert.True(Active("Cutscene/ChoiceB"));
-            Do("wait 0.3");
+            Assert.Equal(sound, mixer.values["SoundExposed"]);
             Assert.False(cutscene.mediaPlayer.IsPlaying());
-            Assert.Equal(cutscene.mediaPlayer.GetDuration() - 0.2, cutscene.mediaPlayer.GetCurrentTime(), 3);
+            Assert.InRange(cutscene.mediaPlayer.GetCurrentTime(), cutscene.mediaPlayer.GetDuration() - 0.2, cutscene.mediaPlayer.GetDuration() - 0.05);
             Assert.Equal(PhaseType.Story, PhaseController.instance.currentPhase);
 
             Do("click Cutscene/ChoiceA", "wait 0.5");

@@ -51,6 +51,11 @@ namespace Game.Tests
             Assert.False(loss.result.isWin);
             Assert.False(loss.result.criticalFall);
 
+            var rats = Run(TaskManager.instance.randomTaskKit.First(t => t.name == "Крысы в подвале"), Hunter(0, 0));
+            Random.InitState(0);
+            rats.CalculateResultTask();
+            Assert.False(rats.result.isWin);
+
             var levels = Run(Task(24), Hunter(0, 2));
             levels.CalculateResultTask();
             Assert.True(levels.result.isWin);

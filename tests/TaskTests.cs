@@ -113,6 +113,9 @@ namespace Game.Tests
             Assert.Equal("+60", Text("EndTaskInfoUI/Panel/Hunters/Hunter1/Content/XP"));
             Assert.True(Active("EndTaskInfoUI/Panel/NewSkill/Portrait"));
             Assert.True(Active("EndTaskInfoUI/Panel/NewSkill/PhysicIcon"));
+            EndTaskInfoPanelController.Instance.currentTask.infoCharactersAddSkills.Clear();
+            EndTaskInfoPanelController.Instance.Open(EndTaskInfoPanelController.Instance.currentTask);
+            Assert.False(Active("EndTaskInfoUI/Panel/NewSkill/Text"));
 
             Do("wait 1");
             Assert.All(hunters, h => Assert.Equal(60, h.currentXP));

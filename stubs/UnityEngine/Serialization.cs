@@ -1,6 +1,6 @@
 // Stand-in for Unity's serializer and JsonUtility, which cannot be had here: which fields count as
 // serialized, the rule that no serialized List, array or [Serializable] class field is left null, the
-// field copy that Instantiate does, and JSON through System.Text.Json.
+// field copy that Instantiate does, and JSON through System.Text.Json (a null string written as "", a null List as []).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,17 +19,14 @@ namespace UnityEngine
         const int MaxDepth = 7;
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
-        /// <summary>Public or [SerializeField] instance fields, not [NonSerialized], not delegates.</summary>
+        /// <summary>Public or [SerializeField] instance fields, not [NonSerialized], not delegates; in declaration order, a base class's first.</summary>
         internal static FieldInfo[] SerializedFields(Type type)
         {
             if (fieldCache.TryGetValue(type, out var cached)) return cached;
             var list = new List<FieldInfo>();
             for (var t = type; t != null && t != typeof(object); t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (f.IsInitOnly || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    if (f.IsPublic || f.IsDefined(typeof(SerializeField))) list.Insert(0, f);
-                }
+                list.InsertRange(0, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .Where(f => !f.IsInitOnly && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType) && (f.IsPublic || f.IsDefined(typeof(SerializeField)))));
             return fieldCache[type] = list.ToArray();
         }
 
@@ -119,7 +116,7 @@ namespace UnityEngine
                 if (typeof(Object).IsAssignableFrom(f.FieldType)) continue;
                 var field = f;
                 var p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
-                p.Get = o => field.GetValue(o);
+                p.Get = o => field.GetValue(o) ?? (field.FieldType == typeof(string) ? "" : IsList(field.FieldType) ? Create(field.FieldType) : null);
                 p.Set = (o, v) => field.SetValue(o, v);
                 info.Properties.Add(p);
             }
