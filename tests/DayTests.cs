@@ -7,8 +7,6 @@ namespace Game.Tests
 {
     public class DayTests
     {
-        static float Minutes => TimeController.instance.gameTimeMinutes;
-
         static string Hunter(int offset)
         {
             var ui = Get<ManagementUI>();

@@ -116,12 +116,12 @@ namespace Game.Tests
             windows.Open("A");
             windows.Open("B");
             windows.Close("A");
-            float start = TimeController.instance.gameTimeMinutes;
+            float start = Minutes;
             Do("wait 0.5");
-            Assert.Equal(start, TimeController.instance.gameTimeMinutes);
+            Assert.Equal(start, Minutes);
             windows.Close("B");
             Do("wait 0.5");
-            Assert.True(TimeController.instance.gameTimeMinutes > start);
+            Assert.True(Minutes > start);
             windows.Close("C");
             Assert.True(Logged("[Error] WTF?"));
         }

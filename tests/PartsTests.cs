@@ -13,7 +13,6 @@ namespace Game.Tests
     /// <summary>The info panel, settings, sounds, tutorials, console, menu items and the smaller parts.</summary>
     public class PartsTests
     {
-        static float Minutes => TimeController.instance.gameTimeMinutes;
 
         [Fact]
         public void Hunter_card_opens_the_info_panel_and_skill_icons_show_their_tips()

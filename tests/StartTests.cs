@@ -62,12 +62,12 @@ namespace Game.Tests
                 Assert.Equal("0", Text($"CharactersPanel/Hunter{i}/Level"));
             }
 
-            float before = TimeController.instance.gameTimeMinutes;
+            float before = Minutes;
             Do("wait 1");
-            Assert.Equal(before, TimeController.instance.gameTimeMinutes);
+            Assert.Equal(before, Minutes);
             Do("wait 3");
             Assert.False(ControllerCutscene.instance.isNowPlayCutsene);
-            Assert.True(TimeController.instance.gameTimeMinutes > before);
+            Assert.True(Minutes > before);
         }
     }
 }

@@ -61,6 +61,9 @@ namespace Game.Tests
             return condition();
         }
 
+        /// <summary>The game clock in game minutes.</summary>
+        public static float Minutes => TimeController.instance.gameTimeMinutes;
+
         public static bool Logged(string text) => Engine.Log.Any(l => l.Contains(text));
 
         /// <summary>The map point whose place the story task names.</summary>

@@ -24,7 +24,7 @@ namespace Game.Tests
         {
             Boot();
             Assert.True(WaitUntil(() => Point("Рынок").isHaveTask, 20));
-            Assert.True(TimeController.instance.gameTimeMinutes >= 540);
+            Assert.True(Minutes >= 540);
             Assert.Equal("Пропавший торговец", Text("Map/Point1/Panel/Header/Title"));
             Assert.Same(Point("Рынок").gameObject, TutorialManager.instance.tutorialSteps[0].targetImage);
 
@@ -83,15 +83,15 @@ namespace Game.Tests
             Assert.Equal("Шум в порту", Text("ChoiceUI/Panel/Title"));
             Assert.Equal("В трюме кто-то есть. Что делать?", Text("ChoiceUI/Panel/Text"));
             Assert.Equal(new[] { "Ворваться", "Выждать", "Позвать стражу" }, Enumerable.Range(1, 3).Select(i => Text($"ChoiceUI/Panel/Option{i}/Text")));
-            float minutes = TimeController.instance.gameTimeMinutes;
+            float minutes = Minutes;
             Do("wait 1");
-            Assert.Equal(minutes, TimeController.instance.gameTimeMinutes);
+            Assert.Equal(minutes, Minutes);
 
             Do("click ChoiceUI/Panel/Option2");
             Assert.Equal(1, task.taskData.choices[0].selectedIndex);
             Assert.False(Active("ChoiceUI/Panel"));
             Do("wait 1");
-            Assert.True(TimeController.instance.gameTimeMinutes > minutes);
+            Assert.True(Minutes > minutes);
         }
 
         [Fact]

@@ -117,18 +117,15 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public static void Enter(GameObject target)
-        {
-            var data = new PointerEventData { pointerEnter = target };
-            for (var t = target.transform; t != null; t = t.parent)
-                foreach (var h in Handlers<IPointerEnterHandler>(t.gameObject)) Engine.Guard(() => h.OnPointerEnter(data));
-        }
+        public static void Enter(GameObject target) => SendUpwards<IPointerEnterHandler>(target, (h, data) => h.OnPointerEnter(data));
 
-        public static void Exit(GameObject target)
+        public static void Exit(GameObject target) => SendUpwards<IPointerExitHandler>(target, (h, data) => h.OnPointerExit(data));
+
+        static void SendUpwards<T>(GameObject target, Action<T, PointerEventData> send)
         {
             var data = new PointerEventData { pointerEnter = target };
             for (var t = target.transform; t != null; t = t.parent)
-                foreach (var h in Handlers<IPointerExitHandler>(t.gameObject)) Engine.Guard(() => h.OnPointerExit(data));
+                foreach (var h in Handlers<T>(t.gameObject)) Engine.Guard(() => send(h, data));
         }
     }
 }
