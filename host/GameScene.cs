@@ -436,7 +436,9 @@ namespace Host
             Set(manager, "tutorialText", text);
             Set(manager, "closeButton", close);
             Set(manager, "tutorials", tutorials);
-            Set(manager, "animator", manager.gameObject.AddComponent<Animator>());
+            var animator = manager.gameObject.AddComponent<Animator>();
+            animator.stateLength = 0.75f; // the panel's close animation
+            Set(manager, "animator", animator);
             manager.CloseTrigger = "Close";
             manager.ShowBool = "Show";
         }

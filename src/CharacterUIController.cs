@@ -202,7 +202,7 @@ public class CharacterUIController : MonoBehaviour, IPointerEnterHandler
         RemoveSkill(randomSkill);
     }
     /// <summary>
-    /// Skips the add when three skills are already held or the skill is already present. Each
+    /// Skips the add when three skills are already held, the skill is null or already present. Each
     /// change rebuilds the whole card through Setup.
     /// </summary>
     public void AddSkill(SkillData skill)
@@ -214,6 +214,7 @@ public class CharacterUIController : MonoBehaviour, IPointerEnterHandler
         if (skill == null)
         {
             Debug.LogError("Skill is null");
+            return;
         }
         if (data.skills.Contains(skill))
         {

@@ -51,14 +51,10 @@ public class ControllerCutscene : SingletoneBase<ControllerCutscene>
         firstSelect.gameObject.SetActive(false);
         isNowPlayCutsene = true;
         blackBackground.SetActive(true);
-        // The callback is set after 1 s, so ending the video sooner skips the phase change.
-        StartCoroutine(RTools.Delay(1f, () =>
+        onVideoEnded = new UnityAction(() =>
         {
-            onVideoEnded = new UnityAction(() =>
-            {
-                SingletoneBase<PhaseController>.instance.ToNextPhase();
-            });
-        }));
+            SingletoneBase<PhaseController>.instance.ToNextPhase();
+        });
     }
 
     [ContextMenu("2 катсцена")]
@@ -88,13 +84,10 @@ public class ControllerCutscene : SingletoneBase<ControllerCutscene>
         secondSelect.gameObject.SetActive(false);
         firstSelect.gameObject.SetActive(false);
         blackBackground.SetActive(true);
-        StartCoroutine(RTools.Delay(1f,()=>
+        onVideoEnded = new UnityAction(() =>
         {
-            onVideoEnded = new UnityAction(() =>
-            {
-                SingletoneBase<PhaseController>.instance.ToNextPhase();
-            });
-        }));
+            SingletoneBase<PhaseController>.instance.ToNextPhase();
+        });
         isNowPlayCutsene = true;
     }
 
@@ -106,13 +99,10 @@ public class ControllerCutscene : SingletoneBase<ControllerCutscene>
         secondSelect.gameObject.SetActive(false);
         firstSelect.gameObject.SetActive(false);
         blackBackground.SetActive(true);
-        StartCoroutine(RTools.Delay(1f, () =>
+        onVideoEnded = new UnityAction(() =>
         {
-            onVideoEnded = new UnityAction(() =>
-            {
-                SingletoneBase<PhaseController>.instance.ToNextPhase();
-            });
-        }));
+            SingletoneBase<PhaseController>.instance.ToNextPhase();
+        });
         isNowPlayCutsene = true;
     }
 

@@ -34,6 +34,8 @@ public class CutsceneManager : MonoBehaviour
 
     private System.Collections.IEnumerator MonitorCutscene()
     {
+        // The media opens asynchronously, so wait until playback has begun.
+        while (!mediaPlayer.Control.IsPlaying()) yield return null;
         // Polls once per frame; the loop ends when playback stops, so a pause from outside also
         // counts as the end.
         while (mediaPlayer.Control.IsPlaying())

@@ -20,7 +20,8 @@ public class LoadSceneController : MonoBehaviour
 
     public void LoadSceneAsync()
     {
-        // Each press starts another coroutine and another load.
+        // The button locks so that a second press starts no second load.
+        backToMenuButton.interactable = false;
         StartCoroutine(LoadSceneCoroutine());
     }
     IEnumerator LoadSceneCoroutine()

@@ -419,11 +419,11 @@ public class ManagementUI : MonoBehaviour
         skillsUImagic = skillsUI.TakeLast(6).ToList();
         
         CheckContainsSkills();
-        // NextChar and then BackChar wire up the shop listeners and return to the first hunter.
-        // The flag is cleared during that NextChar so the tutorial is not shown, then set again
-        // for the player's first press. With only one hunter, both calls return early and the
-        // buttons are left unbound.
+        // With no hunter selected, NextChar selects the first one and wires up the shop listeners,
+        // so BackChar returns at once. The flag is cleared during that NextChar so the tutorial is
+        // not shown, then set again for the player's first press.
         isFirstNextCharPress = false;
+        selectedCharacterUIController = null;
         NextChar();
         isFirstNextCharPress = true;
         BackChar();

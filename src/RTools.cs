@@ -47,6 +47,7 @@ public class RTools
             if (!loaded)
             {
                 Debug.LogWarning("Не удалось декодировать изображение: " + path);
+                UnityEngine.Object.Destroy(texture);
                 return (null, false);
             }
 

@@ -64,9 +64,9 @@ public class SettingSoundUI : MonoBehaviour
         // Инициализация громкости из настроек
         LoadVolumeSettings();
         
-        // ResetToDefault runs after LoadVolumeSettings, so the saved values are overwritten with
-        // the defaults on every Awake.
-        ResetToDefault();
+        // The defaults from the settings file apply only while nothing has been saved yet.
+        if (!PlayerPrefs.HasKey("GeneralVolume"))
+            ResetToDefault();
     }
 
     private void Update()
@@ -78,8 +78,6 @@ public class SettingSoundUI : MonoBehaviour
             if (FindAnyObjectByType<ControllerCutscene>().isPlay)
                 return;
                 
-         // isOpen only changes here. Opening or closing through the buttons leaves it out of step,
-         // so Escape can take two presses.
          isOpen = !isOpen;
                 if (isOpen)
                     Open();
@@ -91,6 +89,7 @@ public class SettingSoundUI : MonoBehaviour
     public void Open()
     {
         panel.SetActive(true);
+        isOpen = true;
         Debug.Log("Открытие внутриигрового меню");
 
         if (SingletoneBase<TimeController>.instance)
@@ -103,6 +102,7 @@ public class SettingSoundUI : MonoBehaviour
     {
         Save();
         panel.SetActive(false);
+        isOpen = false;
         if (SingletoneBase<TimeController>.instance)
         {
             SingletoneBase<TimeController>.instance.isNowOpenInGameMenu = false;

@@ -150,8 +150,9 @@ public class SoundManager : MonoBehaviour
 
             source.Play();
 
-            // Возвращаем источник в пул, когда звук доиграет
-            StartCoroutine(ReturnToPool(source, clip.length));
+            // Возвращаем источник в пул, когда звук доиграет; a looping sound keeps its source.
+            if (!settings.loop)
+                StartCoroutine(ReturnToPool(source, clip.length));
         }
         else
         {

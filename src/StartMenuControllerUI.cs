@@ -64,6 +64,7 @@ public class StartMenuControllerUI : MonoBehaviour
             return;
 
         asyncLoad.allowSceneActivation = true;
+        startGameButton.interactable = false;
         StartCoroutine(ActivateGameScene());
 
     }

@@ -550,25 +550,14 @@ public class TaskInProgress
                 logInfo += "Потеряй навыка!\n";
                 var characterWithPositiveSkill =
                     characterData.Where(x => x.skills.Where(z => z.isPositive).Count() > 0);
+                // The skill is taken or the negative skill given once, in GetReward.
                 if (characterWithPositiveSkill.Any())
                 {
                     logInfo += "Потеряй навыка!\n";
-                    var randomCharacter = Random.Range(0, characterWithPositiveSkill.Count());
-                    var cArray = characterWithPositiveSkill.ToArray();
-                    var randomindex = Random.Range(0, cArray[randomCharacter].skills.Count);
-                    cArray[randomCharacter].skills.RemoveAt(randomindex);
                 }
                 else
                 {
                     logInfo += "Приобретение негативного навыка!\n";
-                    var charactersWithOpenSkil = characterData.Where(x => x.skills.Count() < 3);
-                    var randomCharacterIndex = Random.Range(0, charactersWithOpenSkil.Count());
-                    var skil = TagManager.instance.GetSkillByTitle(taskOnMapController.data.resultNegativeSkill.First());
-
-                    if (skil != null && charactersWithOpenSkil.Any())
-                    {
-                        charactersWithOpenSkil.ElementAt(randomCharacterIndex).skills.Add(skil);
-                    }
                 }
             }
             else
@@ -615,13 +604,11 @@ public class TaskInProgress
             //Выдача скилов из решения
             foreach (var choice in taskOnMapController.data.choices)
             {
-                Debug.Log(choice.rawData.Choices.FirstOrDefault().ResultPositiveSkill);
-                // Only the first option of each choice is checked for a skill reward, not the
-                // option that was selected.
-                if (!string.IsNullOrEmpty(choice.rawData.Choices.FirstOrDefault().ResultPositiveSkill))
+                Debug.Log(choice.rawData.Choices[choice.selectedIndex].ResultPositiveSkill);
+                if (!string.IsNullOrEmpty(choice.rawData.Choices[choice.selectedIndex].ResultPositiveSkill))
                 {
                     GetRewardSkill(
-                        TagManager.instance.GetSkillByTitle(choice.rawData.Choices.FirstOrDefault().ResultPositiveSkill));
+                        TagManager.instance.GetSkillByTitle(choice.rawData.Choices[choice.selectedIndex].ResultPositiveSkill));
                 }
             }
         }
@@ -653,6 +640,7 @@ public class TaskInProgress
         if (skillData == null)
         {
             Debug.Log("SkillData оказался null GetRewardSkill");
+            return;
         }
 
         var openCharacters = new List<CharacterData>();

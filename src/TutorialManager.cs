@@ -201,7 +201,7 @@ public class TutorialManager : SingletoneBase<TutorialManager> {
             // guide twice from one event.
             completedStep.OnStepCompleted -= OnStepCompleted; // 이벤트 구독 해제
             if (completedStep.isPause) {
-                // The pause flag is cleared only by a step that set it.
+                // Among the steps, only one that set the pause flag clears it; the end clears it too.
                 isPauseFromTutorial = false;
             }
             ShowNextStep();
@@ -212,6 +212,7 @@ public class TutorialManager : SingletoneBase<TutorialManager> {
     private void EndTutorial() {
         tutorialOverlay.SetActive(false);
         highlightCircle.gameObject.SetActive(false);
+        isPauseFromTutorial = false;
 
         if (currentTargetImage != null) {
             eventListener.UnsubscribeFromImage(currentTargetImage); // 마지막 타겟 이미지 구독을 취소

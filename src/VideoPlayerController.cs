@@ -16,8 +16,8 @@ public class VideoPlayerController : MonoBehaviour
 
     void Update()
     {
-        // Проверяем, находится ли курсор над скроллбаром
-        isDragging = IsCursorOverScrollbar() && Input.GetMouseButton(0);
+        // Проверяем, находится ли курсор над скроллбаром; a drag begun there goes on while the button is held
+        isDragging = (isDragging || IsCursorOverScrollbar()) && Input.GetMouseButton(0);
 
         if (!isDragging && videoPlayer.isPlaying && videoPlayer.frameCount > 0)
         {

@@ -40,6 +40,8 @@ public class newTutorialManager : MonoBehaviour
         if (tutorial != null)
         {
             isPauseFromTutorial = true;
+            // A hide still pending from the last close must not hide this tutorial.
+            StopAllCoroutines();
             Debug.Log("Туториал: " + tutorialID);
             tutorialPanel.SetActive(true); // Показываем панель
             // The first child must carry an Image, because CloseTutorial and RaycastTarget read it
@@ -92,9 +94,7 @@ public class newTutorialManager : MonoBehaviour
 
     private System.Collections.IEnumerator DisablePanelAfterAnimation()
     {
-        // The wait is the count of clips playing on layer 0, not a length in seconds: one clip
-        // gives a one-second wait whatever the clip length.
-        yield return new WaitForSeconds(animator.GetCurrentAnimatorClipInfo(0).Length);
+        yield return new WaitForSeconds(animator.GetCurrentAnimatorStateInfo(0).length);
         tutorialPanel.SetActive(false);
     }
 }

@@ -80,6 +80,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Shop_sells_when_the_roster_holds_one_hunter()
+        {
+            Boot();
+            PassFirstTask();
+            CharacterManager.instance.controllers.RemoveRange(1, 2);
+            Do("console addgold 500", "console gametime.scale 100");
+            Assert.True(WaitUntil(() => PhaseController.instance.currentPhase == PhaseType.Managment));
+            Do("click TextTutorial/Panel/Close", "click Shop/Buy2");
+            Assert.Equal(400, GoldController.instance.Value);
+            Assert.Contains(CharacterManager.instance.controllers[0].data.skills, s => s.title == "Живучий");
+        }
+
+        [Fact]
         public void Choice_cutscene_holds_its_last_frame_the_second_button_plays_its_own_follow_up_and_volume_comes_back()
         {
             Boot();

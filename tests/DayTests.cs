@@ -141,7 +141,7 @@ namespace Game.Tests
             Do("console gametime.scale 100");
             Assert.True(WaitUntil(() => PhaseController.instance.currentPhase == PhaseType.Managment));
             Assert.Equal("Отрицательные черты можно убрать за золото.", Text("TextTutorial/Panel/Text"));
-            Do("click TextTutorial/Panel/Close", "click EndManagement", "wait 1.5");
+            Do("click TextTutorial/Panel/Close", "click EndManagement", "wait 0.5");
             Assert.EndsWith("cutscene3.mp4", cutscene.mediaPlayer.openedPath);
             Do("key Escape", "wait 0.2");
             Assert.False(cutscene.isNowPlayCutsene);

@@ -51,6 +51,7 @@ namespace Game.Tests
             manager.config = ScriptableObject.CreateInstance<SoundConfig>();
             var clip = AudioClip.Create("ding", 4410, 1, 44100, false);
             manager.config.sounds.Add(new SoundConfig.SoundEntry { type = SoundType.Звук_покупки_навыка, clip = clip, volume = 0.5f });
+            manager.config.sounds.Add(new SoundConfig.SoundEntry { type = SoundType.Звук_сброса_всех_навыков, clip = clip, loop = true });
             go.SetActive(true);
             Assert.Same(manager, SoundManager.Instance);
 
@@ -71,6 +72,10 @@ namespace Game.Tests
             manager.PlaySound(SoundType.Звук_покупки_навыка, 0.2f);
             Assert.False(Logged("Audio Pool пустой"));
             Assert.Equal(2, pooled.childCount);
+
+            manager.PlaySound(SoundType.Звук_сброса_всех_навыков);
+            Do("wait 0.3");
+            Assert.Contains(Enumerable.Range(0, 2).Select(i => pooled.GetChild(i).GetComponent<AudioSource>()), s => s.loop && s.isPlaying && s.clip == clip);
 
             var second = new GameObject("Second").AddComponent<SoundManager>();
             Do("wait 0.1");
@@ -103,9 +108,14 @@ namespace Game.Tests
             Assert.Equal(2, tutorial.currentStepIndex);
             Assert.False(tutorial.isPauseFromTutorial);
 
+            tutorial.StartTutorial();
+            Assert.True(tutorial.isPauseFromTutorial);
+            tutorial.SkipTutorial();
+            Assert.False(tutorial.isPauseFromTutorial);
+
             tutorial.isOnTutorial = false;
             tutorial.StartTutorial();
-            Assert.Equal(2, tutorial.currentStepIndex);
+            Assert.Equal(1, tutorial.currentStepIndex);
         }
 
         [Fact]

@@ -108,6 +108,8 @@ namespace Game.Tests
 
             Do("click HUD/SettingsButton");
             Assert.True(Active("HUD/SoundSettings/SettingsPanel"));
+            Do("click HUD/BackToMenu/BackButton", "wait 0.5");
+            Assert.Equal(0.25f, Get<SettingSoundUI>().soundVolumeSlider.value);
         }
 
         [Fact]
@@ -171,8 +173,14 @@ namespace Game.Tests
             Do("click TextTutorial/Panel/Close", "wait 0.5");
             Assert.True(Active("TextTutorial/Panel"));
             Assert.True(Minutes > start);
-            Do("wait 0.6");
+            Do("wait 0.35");
             Assert.False(Active("TextTutorial/Panel"));
+
+            newTutorialManager.instance.ShowTutorial("FractionDay2");
+            Do("click TextTutorial/Panel/Close", "wait 0.5");
+            newTutorialManager.instance.ShowTutorial("ManagementDay2");
+            Do("wait 0.5");
+            Assert.Equal("Отрицательные черты можно убрать за золото.", Text("TextTutorial/Panel/Text"));
         }
 
         [Fact]

@@ -68,14 +68,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Critical_loss_takes_a_positive_skill()
+        public void Critical_loss_takes_one_positive_skill_once()
         {
-            var hunter = Hunter(0, 0, "Громила", "Тихий");
+            var hunter = Hunter(0, 0, "Громила", "Трус", "Тихий");
             var task = Run(Task(1000), hunter);
             Random.InitState(1);
-            task.CalculateResultTask();
+            task.EndTask();
             Assert.True(task.result.criticalFall);
-            Assert.Single(hunter.skills);
+            Assert.Equal(new[] { "Трус", "Тихий" }, hunter.skills.Select(s => s.title));
         }
 
         [Fact]
@@ -85,7 +85,7 @@ namespace Game.Tests
             var open = Hunter(1, 0);
             var task = Run(Task(1000), full, open);
             Random.InitState(1);
-            task.CalculateResultTask();
+            task.EndTask();
             Assert.True(task.result.criticalFall);
             Assert.Equal(3, full.skills.Count);
             Assert.Equal(new[] { "Трус" }, open.skills.Select(s => s.title));
@@ -123,6 +123,15 @@ namespace Game.Tests
             Assert.Equal(open, Assert.Single(third.infoCharactersAddSkills).character);
             Assert.Equal(3, full.skills.Count);
             Assert.Single(holder.skills);
+
+            var chosen = Hunter(0, 0);
+            var data = Task(1, positive: "\"Нет такого\"");
+            data.choices.Add(new ChoiceData(new ChoicesRawData { Choices = new List<ChoiceRawData> { new ChoiceRawData { ResultPositiveSkill = "Акробат" }, new ChoiceRawData { ResultPositiveSkill = "Тихий" } } }, "Проверка") { selectedIndex = 1 });
+            var picked = Run(data, chosen);
+            picked.CalculateResultTask();
+            picked.GetReward();
+            Assert.Equal("Тихий", Assert.Single(picked.infoCharactersAddSkills).skill.title);
+            Assert.Equal(new[] { "Тихий" }, chosen.skills.Select(s => s.title));
         }
 
         [Fact]

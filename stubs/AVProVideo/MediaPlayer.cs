@@ -1,6 +1,7 @@
 // Stand-in for AVPro Video (RenderHeads.Media.AVProVideo), which cannot be had here: no decoding.
 // MediaPlayer opens a file under StreamingAssets or an absolute path, raises Error when it is missing,
-// else plays for durationSeconds of unscaled time, raising Started and then FinishedPlaying.
+// else, from the next frame on (opening is asynchronous), plays for durationSeconds of unscaled time,
+// raising Started and then FinishedPlaying.
 using System;
 using System.IO;
 using UnityEngine;
@@ -53,7 +54,7 @@ namespace RenderHeads.Media.AVProVideo
         [SerializeField] MediaPlayerEvent m_events = new MediaPlayerEvent();
         [NonSerialized] public string openedPath;
         [NonSerialized] double currentTime;
-        [NonSerialized] bool playing, startedRaised, loadFailed;
+        [NonSerialized] bool playing, startedRaised, loadFailed, opening, autoStart;
 
         public MediaPlayerEvent Events => m_events;
         public IMediaControl Control => this;
@@ -65,12 +66,14 @@ namespace RenderHeads.Media.AVProVideo
             currentTime = 0;
             startedRaised = false;
             loadFailed = !File.Exists(openedPath);
-            playing = autoPlay && !loadFailed;
+            playing = false;
+            opening = !loadFailed;
+            autoStart = autoPlay;
             return !loadFailed;
         }
 
-        public void Play() { if (openedPath != null && !loadFailed) playing = true; }
-        public void Pause() => playing = false;
+        public void Play() { if (opening) autoStart = true; else if (openedPath != null && !loadFailed) playing = true; }
+        public void Pause() => playing = autoStart = false;
         public void Seek(double time) => currentTime = Math.Clamp(time, 0, durationSeconds);
         public bool IsPlaying() => playing;
         public double GetCurrentTime() => currentTime;
@@ -83,6 +86,11 @@ namespace RenderHeads.Media.AVProVideo
                 loadFailed = false;
                 m_events.Invoke(this, MediaPlayerEvent.EventType.Error, ErrorCode.LoadFailed);
                 return;
+            }
+            if (opening)
+            {
+                opening = false;
+                playing = autoStart;
             }
             if (!playing) return;
             if (!startedRaised)

@@ -424,6 +424,11 @@ namespace UnityEngine
             coroutines.Remove(c);
         }
 
+        internal static void StopAllCoroutines(MonoBehaviour owner)
+        {
+            foreach (var c in coroutines.Where(c => ReferenceEquals(c.owner, owner)).ToList()) StopCoroutine(c);
+        }
+
         static void Advance(Coroutine c)
         {
             bool more;

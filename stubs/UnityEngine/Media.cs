@@ -83,17 +83,20 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip oneShot, float volumeScale) => lastOneShot = oneShot;
     }
 
-    public struct AnimatorClipInfo { }
+    public struct AnimatorStateInfo
+    {
+        public float length { get; internal set; }
+    }
 
     public class Animator : Behaviour
     {
         public readonly List<string> triggers = new List<string>();
+        /// <summary>Length in seconds of the state being played; set by the scene.</summary>
+        public float stateLength;
 
         public void SetTrigger(string name) => triggers.Add(name);
 
-        /// <summary>One clip plays once any trigger has been set.</summary>
-        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
-            triggers.Count > 0 ? new AnimatorClipInfo[1] : new AnimatorClipInfo[0];
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { length = stateLength };
     }
 }
 

@@ -141,6 +141,8 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
 
+        public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
+
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
 
         public static void print(object message) => Debug.Log(message);
