@@ -37,7 +37,7 @@ public class SoundManager : MonoBehaviour
 
     private void InitializeSystem()
     {
-        // 3. Создаем пул AudioSource (Object Pool)
+        // Создаем пул AudioSource (Object Pool)
         _sourcePool = new Queue<AudioSource>();
         if (audioParent == null)
         {
@@ -59,7 +59,7 @@ public class SoundManager : MonoBehaviour
             _sourcePool.Enqueue(source);
         }
 
-        // 5. Создаем карту для быстрого доступа O(1)
+        // Создаем карту для быстрого доступа O(1)
         _settingsMap = new Dictionary<SoundType, SoundConfig.SoundEntry>();
         if (config != null && config.sounds != null)
         {
@@ -81,7 +81,7 @@ public class SoundManager : MonoBehaviour
 
         // Casts the int straight to SoundType; a value with no configured entry only logs a
         // warning.
-        if (!_settingsMap.TryGetValue(((SoundType)type), out var settings))
+        if (!_settingsMap.TryGetValue((SoundType)type, out var settings))
         {
             Debug.LogWarning($"Sound {type} not found in config!");
             return;
@@ -93,14 +93,14 @@ public class SoundManager : MonoBehaviour
             return;
         }
 
-        // 4. Извлекаем источник из пула
+        // Извлекаем источник из пула
         PlayClip(settings.clip, settings);
     }
 
     public void PlaySound(SoundType type)
     {
 
-        if (!_settingsMap.TryGetValue((type), out var settings))
+        if (!_settingsMap.TryGetValue(type, out var settings))
         {
             Debug.LogWarning($"Sound {type} not found in config!");
             return;
@@ -112,7 +112,7 @@ public class SoundManager : MonoBehaviour
             return;
         }
 
-        // 4. Извлекаем источник из пула
+        // Извлекаем источник из пула
         PlayClip(settings.clip, settings);
     }
 
@@ -139,7 +139,7 @@ public class SoundManager : MonoBehaviour
     /// </summary>
     private void PlayClip(AudioClip clip, SoundConfig.SoundEntry settings, float customVolume = -1)
     {
-        // 4. Работа с пулом
+        // Работа с пулом
         if (_sourcePool.Count > 0)
         {
             var source = _sourcePool.Dequeue();
