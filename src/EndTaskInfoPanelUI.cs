@@ -99,10 +99,10 @@ public class EndTaskInfoPanelUI : MonoBehaviour
 			// Only the first learned skill is shown, even when several characters learned one.
 			PortetsAddSkills.First().texture = taskInProgress.infoCharactersAddSkills.First().character.rawData.texture;
 
-			var id = taskInProgress.infoCharactersAddSkills.First().skill;
+			var skill = taskInProgress.infoCharactersAddSkills.First().skill;
 			// Icon slot: 0 magical, 1 physical, 2 neither; all three lists need at least three
 			// entries.
-			int indexIcon = id.IsMagical ? 0 : id.IsPhysical ? 1 : 2;
+			int indexIcon = skill.IsMagical ? 0 : skill.IsPhysical ? 1 : 2;
 
 			IconsNewSkill.ForEach(x => x.SetActive(false));
 			BackIconsNewSkill.ForEach(x => x.SetActive(false));

@@ -329,9 +329,9 @@ public class ManagementUI : MonoBehaviour
         var next = controllers.Count <= index + 1 ? "\t" : controllers[index + 1].data.rawData.nickname;
         var back = 0 > index - 1 ? "\t" : controllers[index - 1].data.rawData.nickname;
 
-        var character = selectedCharacter.rawData.nickname;
+        var current = selectedCharacter.rawData.nickname;
         
-        Title.text = back + " - " + character + " - " +  next;
+        Title.text = back + " - " + current + " - " +  next;
         CharacterImage.texture = selectedCharacter.rawData.texture;
         
         DELETEAbilityCharacter = selectedCharacter.skills.Select(x => x.title).ToArray();

@@ -13,8 +13,8 @@ public class RTools
     public static string TimeToNormalizeMinutsSeconds(float seconds)
     {
         var minuts = Mathf.FloorToInt(seconds / 60);
-        var minutesDisplay = Mathf.FloorToInt(seconds % 60);
-        return string.Format("{0:00}:{1:00}", minuts, minutesDisplay);
+        var secondsDisplay = Mathf.FloorToInt(seconds % 60);
+        return string.Format("{0:00}:{1:00}", minuts, secondsDisplay);
     }
     public static IEnumerator Delay(float seconds, UnityAction action)
     {

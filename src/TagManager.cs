@@ -115,18 +115,18 @@ public class TagManager : SingletoneBase<TagManager>
     public List<TagData> GetTagData(List<string> titleTags)
     {
         List<TagData> result= new List<TagData>();
-        foreach(var tag in titleTags)
+        foreach(var title in titleTags)
         {
             foreach (var t in physycalTags)
             {
-                if (tag == t.title)
+                if (title == t.title)
                 {
                     result.Add(t);
                 }
             }
             foreach (var t in magicalTags)
             {
-                if (tag == t.title)
+                if (title == t.title)
                 {
                     result.Add(t);
                 }

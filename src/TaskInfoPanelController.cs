@@ -97,9 +97,9 @@ public class TaskInfoPanelController : MonoBehaviour
             }
         }
 
-        foreach (var characterController2 in ui.charactersList)
+        foreach (var slot in ui.charactersList)
         {
-            characterController2.OnOpen();
+            slot.OnOpen();
         }
 
         for (int i = 0; i < saveData.Count; i++)

@@ -238,10 +238,10 @@ public class TaskManager : SingletoneBase<TaskManager>
 
     public void LoadChoicesTextures(TaskData taskData, string taskPath)
     {
-        foreach (var choices in taskData.choices)
+        foreach (var choice in taskData.choices)
         {
-            RTools.LoadTextureFromFileAsync(Path.Combine(taskPath, choices.rawData.ImageFileName),
-                loadedTex => { choices.rawData.Image = loadedTex; });
+            RTools.LoadTextureFromFileAsync(Path.Combine(taskPath, choice.rawData.ImageFileName),
+                loadedTex => { choice.rawData.Image = loadedTex; });
         }
     }
 
@@ -398,8 +398,8 @@ public class TaskInProgress
         GetReward();
 
         PopupManager.instance.AddPopup(this);
-        var result = GameObject.FindAnyObjectByType<SoundManager>();
-        result.PlaySound(SoundType.Звук_появления_уведомления_результата);
+        var soundManager = GameObject.FindAnyObjectByType<SoundManager>();
+        soundManager.PlaySound(SoundType.Звук_появления_уведомления_результата);
 
         onEnd?.Invoke();
     }
@@ -521,11 +521,11 @@ public class TaskInProgress
             }
         }
 
-        foreach (var task in taskOnMapController.data.choices)
+        foreach (var choice in taskOnMapController.data.choices)
         {
             // selectedIndex must be a valid index into Choices, so every choice is expected to
             // have a selection when the task ends.
-            int currentResult = task.rawData.Choices[task.selectedIndex].ChoiceResult;
+            int currentResult = choice.rawData.Choices[choice.selectedIndex].ChoiceResult;
             localDifficulty += currentResult;
             logInfo += "Очки за выбор решения: " + currentResult + " к сложности задания\n";
         }
