@@ -119,7 +119,7 @@ public class CharacterManager : SingletoneBase<CharacterManager>
         int needXPForNextLevel = countXPForLevelUp[controller.data.level] - controller.data.currentXP;
         if (xp >= needXPForNextLevel)
         {
-            controller.AnimationSetXP(1, new UnityAction(() => {
+            controller.AnimationSetXP(1, () => {
                 // Level stops at 5, yet the bar still fills, resets and grants a skill each time.
                 if (controller.data.level < 5)
                 {
@@ -131,16 +131,16 @@ public class CharacterManager : SingletoneBase<CharacterManager>
                 // The leftover recurses after the animation, so one large gain can cross several
                 // levels.
                 AddXPCharacter(controller, xp - needXPForNextLevel);
-            }));
+            });
         }
         else
         {
             // Example: 40 current plus 20 gained out of 100 animates the bar to 0.6.
             float progress = (controller.data.currentXP + xp) / (float)countXPForLevelUp[controller.data.level];
-            controller.AnimationSetXP(progress, new UnityAction(() => {
+            controller.AnimationSetXP(progress, () => {
                 controller.data.currentXP += xp;
                 controller.Setup();
-            }));
+            });
         }
     }
 
@@ -167,18 +167,18 @@ public class CharacterManager : SingletoneBase<CharacterManager>
         // Experience floors at zero and the level never drops.
         if (xp >= controller.data.currentXP)
         {
-            controller.AnimationSetXP(0, new UnityAction(() => {
+            controller.AnimationSetXP(0, () => {
                 controller.data.currentXP = 0;
                 controller.Setup();
-            }));
+            });
         }
         else
         {
             float progress = (controller.data.currentXP - xp) / (float)countXPForLevelUp[controller.data.level];
-            controller.AnimationSetXP(progress, new UnityAction(() => {
+            controller.AnimationSetXP(progress, () => {
                 controller.data.currentXP -= xp;
                 controller.Setup();
-            }));
+            });
         }
     }
 

@@ -55,7 +55,7 @@ public class CharacterUIController : MonoBehaviour, IPointerEnterHandler
         float percent = 0f;
         if (data.level <= 5)
         {
-            percent = (float)data.currentXP / (float)CharacterManager.instance.countXPForLevelUp[data.level];
+            percent = (float)data.currentXP / CharacterManager.instance.countXPForLevelUp[data.level];
         }
         xpBar.GetComponent<RectTransform>().sizeDelta = new Vector2(xpBackBar.GetComponent<RectTransform>().sizeDelta.x * percent, xpBar.GetComponent<RectTransform>().sizeDelta.y);
     }
@@ -87,7 +87,6 @@ public class CharacterUIController : MonoBehaviour, IPointerEnterHandler
     /// </summary>
     public void AnimationSetXP(float percent, UnityAction onEnd = null)
     {
-        xpBar.GetComponent<RectTransform>();
         Vector2 endSize = new Vector2(xpBackBar.GetComponent<RectTransform>().sizeDelta.x * percent, xpBar.GetComponent<RectTransform>().sizeDelta.y);
 
         changeXPBar = xpBar.GetComponent<RectTransform>().DOSizeDelta(endSize, CharacterManager.instance.timeAnimationAddingXP / TimeController.instance.scaleGameTime).OnComplete(() => onEnd?.Invoke());

@@ -21,7 +21,7 @@ public class CharacterUIInManagmentPanelController : MonoBehaviour
     {
         SetVisibleStatus(false);
         isHaveData = false;
-        characterUI.customClickInCharacter = new UnityEngine.Events.UnityAction<CharacterUIController>((t) => ClickOnCharacter());
+        characterUI.customClickInCharacter = (t) => ClickOnCharacter();
         positiveSkillForBuy = null;
     }
     public void Init(CharacterData data)

@@ -25,7 +25,7 @@ public class CharacterUIInTaskInfoPanelController : MonoBehaviour
     {
         parent.SetActive(false);
         isHaveData = false;
-        characterUI.customClickInCharacter = new UnityEngine.Events.UnityAction<CharacterUIController>((t) => Unselect());
+        characterUI.customClickInCharacter = (t) => Unselect();
     }
     public void Init(CharacterData data)
     {

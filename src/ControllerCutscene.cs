@@ -51,10 +51,10 @@ public class ControllerCutscene : SingletoneBase<ControllerCutscene>
         firstSelect.gameObject.SetActive(false);
         isNowPlayCutsene = true;
         blackBackground.SetActive(true);
-        onVideoEnded = new UnityAction(() =>
+        onVideoEnded = () =>
         {
             SingletoneBase<PhaseController>.instance.ToNextPhase();
-        });
+        };
     }
 
     [ContextMenu("2 катсцена")]
@@ -84,10 +84,10 @@ public class ControllerCutscene : SingletoneBase<ControllerCutscene>
         secondSelect.gameObject.SetActive(false);
         firstSelect.gameObject.SetActive(false);
         blackBackground.SetActive(true);
-        onVideoEnded = new UnityAction(() =>
+        onVideoEnded = () =>
         {
             SingletoneBase<PhaseController>.instance.ToNextPhase();
-        });
+        };
         isNowPlayCutsene = true;
     }
 
@@ -99,10 +99,10 @@ public class ControllerCutscene : SingletoneBase<ControllerCutscene>
         secondSelect.gameObject.SetActive(false);
         firstSelect.gameObject.SetActive(false);
         blackBackground.SetActive(true);
-        onVideoEnded = new UnityAction(() =>
+        onVideoEnded = () =>
         {
             SingletoneBase<PhaseController>.instance.ToNextPhase();
-        });
+        };
         isNowPlayCutsene = true;
     }
 
@@ -115,7 +115,7 @@ public class ControllerCutscene : SingletoneBase<ControllerCutscene>
                     isPlay = true;
                     // First throws if no canvas named CharactersPanel exists.
                     FindObjectsByType<Canvas>(FindObjectsSortMode.None).Where(x => x.name == "CharactersPanel").First().overrideSorting = false;
-                    display.GetComponent<DisplayUGUI>().enabled = true;
+                    display.enabled = true;
                     // Current volumes are saved here and restored when playback finishes or the
                     // video is closed.
                     soundVolume = soundUI.soundVolume;
@@ -158,7 +158,7 @@ public class ControllerCutscene : SingletoneBase<ControllerCutscene>
             mediaPlayer.Pause();
             soundUI.SetMusicVolume(musicVolume);
             soundUI.SetSoundVolume(soundVolume);
-            display.GetComponent<DisplayUGUI>().enabled = false;
+            display.enabled = false;
             blackBackground.SetActive(false);
         }
         FindObjectsByType<Canvas>(FindObjectsSortMode.None).Where(x => x.name == "CharactersPanel").First().overrideSorting = true;
@@ -178,7 +178,7 @@ public class ControllerCutscene : SingletoneBase<ControllerCutscene>
     {
         // Escape only works while the video display is enabled and runs the same end path as
         // natural completion.
-        if(Input.GetKeyDown(KeyCode.Escape) && display.GetComponent<DisplayUGUI>().enabled)
+        if(Input.GetKeyDown(KeyCode.Escape) && display.enabled)
         {
             OnVideoEnded();
         }

@@ -44,7 +44,7 @@ public class TaskInfoPanelController : MonoBehaviour
         // Every hunter card sends its clicks to this panel until Close clears the handlers.
         foreach (var characterController in CharacterManager.instance.GetControllers)
         {
-            characterController.customClickInCharacter = new UnityAction<CharacterUIController>((c) => ClickOnCharacter(characterController));
+            characterController.customClickInCharacter = (c) => ClickOnCharacter(characterController);
         }
         
         UpdateStatusContinueStatus();

@@ -15,15 +15,13 @@ public class TextureLoaderManager : SingletoneBase<TextureLoaderManager>
         // Each entry joins the list before the await, so IsAllDataLoaded reports false while any
         // started load is still pending.
         var result = await RTools.LoadTextureFromFileAsyncTask(data.path); // Загружаем текстуру
-        Texture2D texture = result.Item1; // Получаем текстуру
-        bool isLoaded = result.Item2; // Получаем статус загрузки
         if (data.applyToTarget != null)
         {
             // The callback runs even when the load failed, so it must cope with whatever texture
             // the loader returns on failure.
-            data.applyToTarget(texture); // Применяем текстуру к целевой строке или объекту
+            data.applyToTarget(result.texture); // Применяем текстуру к целевой строке или объекту
         }
-        data.isLoaded = isLoaded; // Обновляем статус загрузки
+        data.isLoaded = result.success; // Обновляем статус загрузки
         Debug.Log("Image: " + data.path + " loaded");
     }
 

@@ -22,7 +22,7 @@ public class VideoPlayerController : MonoBehaviour
         if (!isDragging && videoPlayer.isPlaying && videoPlayer.frameCount > 0)
         {
             // Обновляем значение скроллбара на основе текущего времени видео
-            float normalizedTime = (float)videoPlayer.frame / (float)videoPlayer.frameCount;
+            float normalizedTime = (float)videoPlayer.frame / videoPlayer.frameCount;
             scrollbar.SetValueWithoutNotify(normalizedTime);
         }
 
@@ -30,7 +30,7 @@ public class VideoPlayerController : MonoBehaviour
         {
             // Перемотка видео в зависимости от позиции скроллбара
 
-            long newFrame = (long)(scrollbar.value * (float)videoPlayer.frameCount);
+            long newFrame = (long)(scrollbar.value * videoPlayer.frameCount);
             videoPlayer.frame = newFrame;
             // Calling Play and then Pause refreshes the shown frame after the seek while playback
             // stays stopped.
